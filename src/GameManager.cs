@@ -194,9 +194,8 @@ public class GameManager : MonoBehaviour
         {
             Diary.SetActive(false);
             Instantiate(LevelPrefab[LevelPrefabId], new Vector3(0, 0, 0), Quaternion.Euler(0, 0, 0));
-            // Entering a level adds a life here rather than spending one; shown code never lowers
-            // HP.
-            HP ++;
+            // Entering a level spends one life.
+            HP --;
             HPToValue();
         }
         else

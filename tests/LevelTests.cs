@@ -29,9 +29,23 @@ public class LevelTests
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(new Vector3(17, 10, -40), GameObject.Find("Main Camera").transform.position);
         Assert.True(level.Audio_open.activeSelf && !level.Audio_close.activeSelf);
-        int lives = gm.HP;
+        Assert.Equal("4", gm.HPvalue.GetComponent<Text>().text);
         gm.HPPlus(2);
-        Assert.Equal(lives + 2, gm.HP);
+        Assert.Equal(6, gm.HP);
+    }
+
+    [Fact]
+    public void EnteringALevelSpendsALifeAndWithoutLivesOpensTheHPPanel()
+    {
+        var gm = Scene.Build();
+        Engine.Frame();
+        gm.StartAnimPlay();
+        gm.HPPlus(-4);
+        gm.CreatLevel(0);
+        var level = levelManager._LevelAdmin;
+        Assert.True(gm.HP == 0 && level != null && PlayerPrefs.GetInt("HP") == 0);
+        gm.CreatLevel(1);
+        Assert.True(gm.HPPanel.activeSelf && levelManager._LevelAdmin == level);
     }
 
     [Fact]
