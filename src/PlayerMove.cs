@@ -67,9 +67,11 @@ public class PlayerMove : MonoBehaviour
         move2 = new Vector2(CnInputManager.GetAxis("Horizontal"), CnInputManager.GetAxis("Vertical"));
 
 
-        // Runs every physics step even with zero input, so touchup is cleared again at once after
-        // touchUp sets it.
-        moveAndRota(move2);
+        // Moves and turns only while the stick gives input, so touchUp's stop holds.
+        if (move2 != Vector2.zero)
+        {
+            moveAndRota(move2);
+        }
 
     }
 

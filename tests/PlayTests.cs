@@ -21,6 +21,20 @@ public class PlayTests
     }
 
     [Fact]
+    public void ReleasingTheStickStopsWalkSoundAndTurn()
+    {
+        var gm = LevelTests.Enter();
+        var player = Find("Player").GetComponent<PlayerMove>();
+        Scene.Stick(1, 0);
+        Engine.Frame();
+        Scene.Release();
+        var (position, turn) = (player.transform.position, player.transform.eulerAngles);
+        for (int i = 0; i < 5; i++) Engine.Frame();
+        Assert.True(!gm.walk.isPlaying && !player.MoveAnim.activeSelf && player.touchup);
+        Assert.True(position == player.transform.position && turn == player.transform.eulerAngles);
+    }
+
+    [Fact]
     public void FamilyTouchLosesTheRoundButOtherBodiesDoNot()
     {
         var gm = LevelTests.Enter();
