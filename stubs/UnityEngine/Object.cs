@@ -254,7 +254,6 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public int childCount => children.Count;
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 

@@ -54,7 +54,7 @@ namespace UnityEngine
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         static List<Collider2D> Colliders() =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.Live).ToList();
+            Engine.objects.SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.Live).ToList();
 
         /// <summary>The nearest collider on a layer in the mask that the ray meets within distance;
         /// a ray that starts inside a collider meets it at distance 0.</summary>
