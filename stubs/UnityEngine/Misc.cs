@@ -24,7 +24,6 @@ namespace UnityEngine
     {
         public int value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
-        public static implicit operator int(LayerMask mask) => mask.value;
 
         /// <summary>The project's layer names, one a line, the line number being the layer.</summary>
         static readonly string[] names = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Layers.txt"));

@@ -27,24 +27,14 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => Alive(o);
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
-        /// <summary>Removes a game object with its children and components, or one component, from the scene.</summary>
-        public static void Destroy(Object obj)
+        /// <summary>Removes a game object with its children and components from the scene.</summary>
+        public static void Destroy(GameObject go)
         {
-            if (!Alive(obj)) return;
-            if (obj is GameObject go)
-            {
-                go.transform.parent?.children.Remove(go.transform);
-                go.transform.parentTransform = null;
-                DestroyTree(go);
-            }
-            else if (obj is Component c)
-            {
-                if (c is MonoBehaviour mb && mb.Running) mb.Send("OnDisable");
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
-            }
+            if (!Alive(go)) return;
+            go.transform.parent?.children.Remove(go.transform);
+            go.transform.parentTransform = null;
+            DestroyTree(go);
         }
 
         static void DestroyTree(GameObject go)
