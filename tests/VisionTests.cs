@@ -12,11 +12,17 @@ public class VisionTests
         var gm = LevelTests.Enter();
         var cone = Find("MaVision").GetComponent<Ma_Vision2D>();
         var material = cone.GetComponent<Renderer>().material;
-        Find("Player").transform.position = new Vector3(8.5f, 0, 0);
-        Find("Player").GetComponent<CircleCollider2D>().radius = 1.2f;
+        var player = Find("Player");
+        player.transform.position = new Vector3(8.5f, 0, 0);
         Assert.True(Scene.RunUntil(() => cone.angry, 5));
         Assert.True(material.color.g == 1 && material.color.r < 1 && cone.maAngry.activeSelf && gm.Ma_angry.isPlaying);
-        Assert.True(Scene.RunUntil(() => cone.endLosePanel.activeSelf, 100));
+        for (int i = 0; i < 100; i++) Engine.Frame();
+        player.transform.position = Vector3.zero;
+        Engine.Frame();
+        Assert.False(cone.angry || cone.maAngry.activeSelf);
+        player.transform.position = new Vector3(8.5f, 0, 0);
+        Assert.False(Scene.RunUntil(() => cone.endLosePanel.activeSelf, 145));
+        Assert.True(Scene.RunUntil(() => cone.endLosePanel.activeSelf, 10));
         Assert.True(material.color.r == 1 && material.color.g < 1);
         Assert.True(cone.lose.activeSelf && Time.timeScale == 0 && !levelManager._LevelAdmin.EasyTouch.activeSelf);
     }
@@ -53,6 +59,10 @@ public class VisionTests
         Assert.Equal(270, ma.transform.eulerAngles.z, 1);
         Assert.True(Scene.RunUntil(() => !paSmoking.activeSelf));
         Assert.True(cone.time_smoke >= 110 && ma.GetComponent<FamilyMove>().enabled && ma.GetComponent<FamilyMove>().WhichPoint == 3);
+        ma.GetComponent<FamilyMove>().WhichPoint = 0;
+        Engine.Frame();
+        Assert.Equal(0, ma.GetComponent<FamilyMove>().WhichPoint);
+        ma.GetComponent<FamilyMove>().WhichPoint = 3;
         Assert.True(Scene.RunUntil(() => !ma.activeSelf, 200));
         Assert.True(Find("FightFlow") != null);
     }
@@ -65,8 +75,9 @@ public class VisionTests
         var pa = Find("Pa");
         var wine = Find("Pa_Wine");
         Find("Player").transform.position = new Vector3(12, 0, 0);
-        Find("Player").GetComponent<CircleCollider2D>().radius = 1.2f;
         Assert.True(Scene.RunUntil(() => cone.paAngry.activeSelf, 5) && gm.Pa_cry.isPlaying);
+        for (int i = 0; i < 100; i++) Engine.Frame();
+        Assert.False(cone.endLosePanel.activeSelf);
         Find("Player").transform.position = Vector3.zero;
         wine.transform.position = new Vector3(12, 0, 0);
         Engine.Frame();

@@ -120,7 +120,9 @@ namespace BelneVik.StealthLOS
             {
                 //Update Mesh
 
+                float elapsed = timer;
                 timer = 0f;
+                bool seen = false;
 
                 // Built in local space with the origin first, matching the layout made in Start.
                 List<Vector3> vertices = new List<Vector3>();
@@ -151,11 +153,13 @@ namespace BelneVik.StealthLOS
                     //发现玩家
                     if (hit.collider == PlayerGameobject.gameObject.GetComponent<Collider2D>())
                     {
-                        // Runs once per ray that hits the player, so a wide body counts several
-                        // times per refresh. The increment is deltaTime, not refresh_rate, so the
-                        // lose delay is not in real seconds. findTime is never reset when the
-                        // player leaves sight.
-                        findTime += Time.deltaTime;
+                        // Only the first ray that hits the player adds the time since the last
+                        // refresh, so findTime counts seconds in sight.
+                        if (seen == false)
+                        {
+                            findTime += elapsed;
+                        }
+                        seen = true;
                         if (findTime >= findPlayerTime)
                         {
                             GameManager.Instance.lose.Play();
@@ -183,19 +187,12 @@ namespace BelneVik.StealthLOS
                             gameObject.GetComponent<Renderer>().material.color = new Color(1, 0, 0, 0.6f);
                         }
 
-                        GameManager.Instance.Ma_angry.Play();
+                        if (!GameManager.Instance.Ma_angry.isPlaying)
+                        {
+                            GameManager.Instance.Ma_angry.Play();
+                        }
                         angry = true;
                         maAngry.SetActive(true);
-                    }
-                    else
-                    {
-                        // Any ray that misses the player clears the angry state, even in a refresh
-                        // where another ray saw the player.
-                        if (angry == true)
-                        {
-                            maAngry.SetActive(false);
-                            angry = false;
-                        }
                     }
                     //发现男主
                     if (hit.collider == PaSmoking.gameObject.GetComponent<Collider2D>())
@@ -225,7 +222,7 @@ namespace BelneVik.StealthLOS
                     }
 
 
-                    // Once set, this never clears, so every ray of every later refresh adds
+                    // Until time_smoke reaches its threshold, every ray of every refresh adds
                     // deltaTime and turns the linked character to face Family_pa.
                     if (smoking_every == true)
                     {
@@ -233,6 +230,7 @@ namespace BelneVik.StealthLOS
                         // The threshold counts per ray per refresh, not in seconds.
                         if (time_smoke >= 110f)
                         {
+                            smoking_every = false;
                             target.GetComponent<FamilyMove>().enabled = true;
                             target.GetComponent<FamilyMove>().WhichPoint = 3;
                             PaSmoking.SetActive(false);
@@ -257,6 +255,18 @@ namespace BelneVik.StealthLOS
                     }
                 }
                 mesh.mesh.vertices = vertices.ToArray();
+
+                // A refresh in which no ray saw the player restarts the lose timer and clears the
+                // angry state.
+                if (seen == false)
+                {
+                    findTime = 0f;
+                    if (angry == true)
+                    {
+                        maAngry.SetActive(false);
+                        angry = false;
+                    }
+                }
             }
 
         }

@@ -110,7 +110,9 @@ namespace BelneVik.StealthLOS
             {
                 //Update Mesh
 
+                float elapsed = timer;
                 timer = 0f;
+                bool seen = false;
 
                 List<Vector3> vertices = new List<Vector3>();
                 vertices.Add(new Vector3(0f, 0f, 0f));
@@ -140,10 +142,13 @@ namespace BelneVik.StealthLOS
                     //发现玩家
                     if (hit.collider == PlayerGameobject.gameObject.GetComponent<Collider2D>())
                     {
-                        // Adds once per ray touching the player, using frame delta rather than
-                        // refresh_rate. It never decreases, so exposure adds up across separate
-                        // sightings.
-                        findTime += Time.deltaTime;
+                        // Only the first ray touching the player adds the time since the last
+                        // refresh, so findTime counts seconds in sight.
+                        if (seen == false)
+                        {
+                            findTime += elapsed;
+                        }
+                        seen = true;
                         if (findTime >= findPlayerTime)
                         {
                             GameManager.Instance.lose.Play();
@@ -173,19 +178,12 @@ namespace BelneVik.StealthLOS
                         }
 
 
-                        GameManager.Instance.Pa_cry.Play();
+                        if (!GameManager.Instance.Pa_cry.isPlaying)
+                        {
+                            GameManager.Instance.Pa_cry.Play();
+                        }
                         angry = true;
                         paAngry.SetActive(true);
-                    }
-                    else
-                    {
-                        // Any ray that misses clears the cry state, so in one refresh the last ray
-                        // decides what shows.
-                        if (angry == true)
-                        {
-                            paAngry.SetActive(false);
-                            angry = false;
-                        }
                     }
                     if (hit.collider == Pa_Wine.gameObject.GetComponent<Collider2D>())
                     {
@@ -200,6 +198,18 @@ namespace BelneVik.StealthLOS
                     }
                 }
                 mesh.mesh.vertices = vertices.ToArray();
+
+                // A refresh in which no ray saw the player restarts the lose timer and clears the
+                // cry state.
+                if (seen == false)
+                {
+                    findTime = 0f;
+                    if (angry == true)
+                    {
+                        paAngry.SetActive(false);
+                        angry = false;
+                    }
+                }
             }
 
         }
