@@ -15,7 +15,7 @@ public class PlayerMove : MonoBehaviour
 
     //游戏结束
     public GameObject endLosePanel;
-    private bool once1 = true;
+    private bool startWalk = true;
 
     public GameObject MoveAnim;
     public GameObject lose;
@@ -31,12 +31,13 @@ public class PlayerMove : MonoBehaviour
     public void moveAndRota(Vector2 move2)
     {
         touchup = false;
-        // once1 limits the walk sound and animation to one start per touch; touchUp clears it.
-        if (once1)
+        // startWalk limits the walk sound and animation to one start per touch; touchUp sets it
+        // again.
+        if (startWalk)
         {
             GameManager.Instance.walk.Play();
             MoveAnim.SetActive(true);
-            once1 = false;
+            startWalk = false;
         }
 
         // Vector2.Angle has no sign, so the sign is taken from x: rightward input turns clockwise,
@@ -79,7 +80,7 @@ public class PlayerMove : MonoBehaviour
     {
         GameManager.Instance.walk.Stop();
         MoveAnim.SetActive(false);
-        once1 = true;
+        startWalk = true;
         touchup = true;
     }
 

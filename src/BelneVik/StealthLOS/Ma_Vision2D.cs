@@ -243,14 +243,14 @@ namespace BelneVik.StealthLOS
                         // Vector2.Angle is unsigned (0 to 180), so the sign comes from pos.x.
                         // Example: Family_pa to the right gives a negative z, turning clockwise
                         // from up.
-                        float signedAngle = Vector2.Angle(Vector2.up, pos);
+                        float unsignedAngle = Vector2.Angle(Vector2.up, pos);
                         if (pos.x > 0)
                         {
-                            target.transform.eulerAngles = new Vector3(0, 0, -signedAngle);
+                            target.transform.eulerAngles = new Vector3(0, 0, -unsignedAngle);
                         }
                         else
                         {
-                            target.transform.eulerAngles = new Vector3(0, 0, +signedAngle);
+                            target.transform.eulerAngles = new Vector3(0, 0, +unsignedAngle);
                         }
                     }
                 }

@@ -38,7 +38,7 @@ namespace BelneVik.StealthLOS
         private MeshFilter mesh;
         private float timer = 0f;
 
-        private bool smoking_once = true; //剧情只触发一次
+        private bool wine_once = true; //剧情只触发一次
 
 
         void Awake()
@@ -188,9 +188,9 @@ namespace BelneVik.StealthLOS
                     if (hit.collider == Pa_Wine.gameObject.GetComponent<Collider2D>())
                     {
                         // The waypoint and dialogue switch only once; later sightings do nothing.
-                        if (smoking_once == true)
+                        if (wine_once == true)
                         {
-                            smoking_once = false;
+                            wine_once = false;
                             target.GetComponent<FamilyMove>().WhichPoint = winePaPointId;
                             target.GetComponent<TestDialogue>().DialogueID = winePaDialogueId;
                         }
