@@ -193,7 +193,7 @@ public class GameManager : MonoBehaviour
         if (HP >= 1)
         {
             Diary.SetActive(false);
-            Instantiate(LevelPrefab[LevelPrefabId], new Vector3(0, 0, 0), Quaternion.Euler(0, 0, 0));
+            Instantiate(LevelPrefab[LevelPrefabId], Vector3.zero, Quaternion.identity);
             // Entering a level spends one life.
             HP --;
             HPToValue();

@@ -57,7 +57,7 @@ namespace BelneVik.StealthLOS
             List<Vector3> normals = new List<Vector3>();
             List<Vector2> uv = new List<Vector2>();
 
-            vertices.Add(new Vector3(0f, 0f, 0f));
+            vertices.Add(Vector3.zero);
             normals.Add(Vector3.up);
             uv.Add(Vector2.zero);
 
@@ -126,7 +126,7 @@ namespace BelneVik.StealthLOS
 
                 // Built in local space with the origin first, matching the layout made in Start.
                 List<Vector3> vertices = new List<Vector3>();
-                vertices.Add(new Vector3(0f, 0f, 0f));
+                vertices.Add(Vector3.zero);
 
                 int half_angle = Mathf.RoundToInt(vision_angle / 2); //Half angle
                 float precision_2d = Mathf.Clamp(vision_angle / precision, 0.01f, half_angle);
@@ -151,7 +151,7 @@ namespace BelneVik.StealthLOS
                     vertices.Add(vert);
 
                     //发现玩家
-                    if (hit.collider == PlayerGameobject.gameObject.GetComponent<Collider2D>())
+                    if (hit.collider == PlayerGameobject.GetComponent<Collider2D>())
                     {
                         // Only the first ray that hits the player adds the time since the last
                         // refresh, so findTime counts seconds in sight.
@@ -195,7 +195,7 @@ namespace BelneVik.StealthLOS
                         maAngry.SetActive(true);
                     }
                     //发现男主
-                    if (hit.collider == PaSmoking.gameObject.GetComponent<Collider2D>())
+                    if (hit.collider == PaSmoking.GetComponent<Collider2D>())
                     {
                         smoking_every = true;
                         Family_pa.GetComponent<FamilyMove>().enabled = false;//男主不再移动

@@ -54,7 +54,7 @@ namespace BelneVik.StealthLOS
             List<Vector3> normals = new List<Vector3>();
             List<Vector2> uv = new List<Vector2>();
 
-            vertices.Add(new Vector3(0f, 0f, 0f));
+            vertices.Add(Vector3.zero);
             normals.Add(Vector3.up);
             uv.Add(Vector2.zero);
 
@@ -115,7 +115,7 @@ namespace BelneVik.StealthLOS
                 bool seen = false;
 
                 List<Vector3> vertices = new List<Vector3>();
-                vertices.Add(new Vector3(0f, 0f, 0f));
+                vertices.Add(Vector3.zero);
 
                 int half_angle = Mathf.RoundToInt(vision_angle / 2); //Half angle
                 float precision_2d = Mathf.Clamp(vision_angle / precision, 0.01f, half_angle);
@@ -140,7 +140,7 @@ namespace BelneVik.StealthLOS
                     vertices.Add(vert);
 
                     //发现玩家
-                    if (hit.collider == PlayerGameobject.gameObject.GetComponent<Collider2D>())
+                    if (hit.collider == PlayerGameobject.GetComponent<Collider2D>())
                     {
                         // Only the first ray touching the player adds the time since the last
                         // refresh, so findTime counts seconds in sight.
@@ -185,7 +185,7 @@ namespace BelneVik.StealthLOS
                         angry = true;
                         paAngry.SetActive(true);
                     }
-                    if (hit.collider == Pa_Wine.gameObject.GetComponent<Collider2D>())
+                    if (hit.collider == Pa_Wine.GetComponent<Collider2D>())
                     {
                         // The waypoint and dialogue switch only once; later sightings do nothing.
                         if (wine_once == true)
